@@ -33,5 +33,6 @@ namespace Torritix.Client.Framework.Downloader.Interfaces
     public enum VerificationCodeType
     {
         Sha2,
+        Md5,
     }
 }

@@ -18,8 +18,8 @@ namespace Torritix.Client.Framework.Downloader.Helpers
     {
         public List<JobContext> GetJobList()
         {
-            var jsonData = File.ReadAllText(ConfigPath);
-            // An empty file is read as no jobs. A missing file still throws from ReadAllText.
+            // A missing or empty file is read as no jobs; the first UpdateConfig writes the file.
+            var jsonData = File.Exists(ConfigPath) ? File.ReadAllText(ConfigPath) : string.Empty;
             if (string.IsNullOrEmpty(jsonData))
             {
                 return new List<JobContext>();
@@ -42,9 +42,16 @@ namespace Torritix.Client.Framework.Downloader.Helpers
         public void UpdateConfig(JobContext jc)
         {
             var existingJobList = GetJobList();
-            // Appends without checking for an existing job with the same id, so repeated calls
-            // store duplicates.
-            existingJobList.Add(jc);
+            // Replaces the entry with the same id in place, or appends the job when none has it.
+            var index = existingJobList.FindIndex(x => x.JobId == jc.JobId);
+            if (index >= 0)
+            {
+                existingJobList[index] = jc;
+            }
+            else
+            {
+                existingJobList.Add(jc);
+            }
             SaveToConfigJson(existingJobList);
         }
 

@@ -95,11 +95,11 @@ namespace Torritix.Client.Framework.Downloader.Helpers
         {
             switch (jobAction)
             {
-                case JobAction.RetryJob:
+                case JobAction.Recover:
                     return this.fileDownloader.RetryJob(jc) ? JobRecoverySuccessMessage : JobRecoveryFailureMessage;
-                case JobAction.CancelJob:
+                case JobAction.Cancel:
                     return this.fileDownloader.CancelJob(jc) ? JobCancelSuccessMesssage : JobCancelFailureMessage;
-                case JobAction.GetStatusJob:
+                case JobAction.GetStatus:
                     return JobStatusPrefixMessage + this.fileDownloader.GetJobStatus(jc).ToString();
                 default:
                     // An unknown action gives an empty message, but the box is still shown.
