@@ -1,0 +1,100 @@
+#region
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
+using Torritix.Client.Framework.Downloader.Helpers;
+using Torritix.Client.Framework.Downloader.Interfaces;
+using Xunit;
+#endregion
+
+namespace Torritix.Client.Framework.Downloader.Tests
+{
+    public class FileDownloaderTests
+    {
+        private readonly string source = TestFolder.Create();
+        private readonly string destination = TestFolder.Create();
+        private readonly FileDownloader downloader = new FileDownloader();
+        private readonly DownloadOutcomes outcomes;
+
+        public FileDownloaderTests()
+        {
+            this.outcomes = new DownloadOutcomes(this.downloader);
+        }
+
+        private FileDownload File(string name, string hash, VerificationCodeType hashType = VerificationCodeType.Md5)
+        {
+            return new FileDownload { SourceUrl = Path.Combine(this.source, name), DestinationFileName = Path.Combine(this.destination, name), Hash = hash, HashType = hashType };
+        }
+
+        [Fact]
+        public void WrongHashEndsInErrorAndRetryAfterMendingTheSourceCompletes()
+        {
+            System.IO.File.WriteAllText(Path.Combine(this.source, "a.txt"), "alpha");
+            System.IO.File.WriteAllText(Path.Combine(this.source, "b.txt"), "wrong");
+            var files = new List<FileDownload> { this.File("a.txt", TestFolder.Md5Hex("alpha").ToLowerInvariant()), this.File("b.txt", TestFolder.Md5Hex("beta")) };
+
+            var context = this.downloader.Download("job", files, null);
+            var error = this.outcomes.Next(false);
+            Assert.Equal(context.JobId, error.JobId);
+            Assert.True(error.IsTransferComplete);
+            Assert.False(error.IsChecksumValidationSuccessful);
+            Assert.Equal(JobStatus.InError, this.downloader.GetJobStatus(context));
+
+            System.IO.File.WriteAllText(Path.Combine(this.source, "b.txt"), "beta");
+            Assert.True(this.downloader.RetryJob(context));
+            Assert.Equal(context.JobId, this.outcomes.Next(true).JobId);
+            Assert.Equal(JobStatus.Completed, this.downloader.GetJobStatus(context));
+            Assert.Equal("beta", System.IO.File.ReadAllText(Path.Combine(this.destination, "b.txt")));
+        }
+
+        [Fact]
+        public void MissingSourceEndsInErrorBeforeTheTransferCompletes()
+        {
+            var context = this.downloader.Download("job", this.File("missing.txt", "00"), null);
+
+            var error = this.outcomes.Next(false);
+            Assert.False(error.IsTransferComplete);
+            Assert.False(string.IsNullOrEmpty(error.ErrorReason));
+            Assert.Equal(JobStatus.InError, this.downloader.GetJobStatus(context));
+        }
+
+        [Fact]
+        public async Task CancelStopsATransferringJobAndLeavesItCanceled()
+        {
+            System.IO.File.WriteAllText(Path.Combine(this.source, "next.txt"), "next");
+            string prefix;
+            using (var listener = TestFolder.StartBlockingSource(out prefix))
+            {
+                var request = listener.GetContextAsync();
+                var slow = new FileDownload { SourceUrl = prefix + "slow.txt", DestinationFileName = Path.Combine(this.destination, "slow.txt"), Hash = "00" };
+                var context = this.downloader.Download("job", new List<FileDownload> { slow, this.File("next.txt", TestFolder.Md5Hex("next")) }, null);
+                Assert.Same(request, await Task.WhenAny(request, Task.Delay(TimeSpan.FromSeconds(30))));
+                Assert.True(this.downloader.CancelJob(context));
+                (await request).Response.Close();
+
+                Assert.Equal(JobStatus.Canceled, this.downloader.GetJobStatus(context));
+            }
+        }
+
+        [Fact]
+        public void SingleFileSha2JobCompletesAndThenRefusesCancelAndRetry()
+        {
+            System.IO.File.WriteAllText(Path.Combine(this.source, "c.txt"), "gamma");
+            string hash;
+            using (var sha = SHA256.Create())
+            {
+                hash = BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes("gamma"))).Replace("-", string.Empty);
+            }
+
+            var context = this.downloader.Download("job", this.File("c.txt", hash, VerificationCodeType.Sha2), null);
+            this.outcomes.Next(true);
+            Assert.Equal(JobStatus.Completed, this.downloader.GetJobStatus(context));
+            Assert.False(this.downloader.CancelJob(context));
+            Assert.False(this.downloader.RetryJob(context));
+            Assert.Equal(JobStatus.Unknown, this.downloader.GetJobStatus(new JobContext { JobId = "never-started" }));
+        }
+    }
+}
