@@ -24,7 +24,7 @@ namespace Torritix.Client.Framework.Downloader.Tests
             this.outcomes = new DownloadOutcomes(this.downloader);
         }
 
-        private FileDownload File(string name, string hash, VerificationCodeType hashType = VerificationCodeType.Md5)
+        private FileDownload NewFile(string name, string hash, VerificationCodeType hashType = VerificationCodeType.Md5)
         {
             return new FileDownload { SourceUrl = Path.Combine(this.source, name), DestinationFileName = Path.Combine(this.destination, name), Hash = hash, HashType = hashType };
         }
@@ -32,9 +32,9 @@ namespace Torritix.Client.Framework.Downloader.Tests
         [Fact]
         public void WrongHashEndsInErrorAndRetryAfterMendingTheSourceCompletes()
         {
-            System.IO.File.WriteAllText(Path.Combine(this.source, "a.txt"), "alpha");
-            System.IO.File.WriteAllText(Path.Combine(this.source, "b.txt"), "wrong");
-            var files = new List<FileDownload> { this.File("a.txt", TestFolder.Md5Hex("alpha").ToLowerInvariant()), this.File("b.txt", TestFolder.Md5Hex("beta")) };
+            File.WriteAllText(Path.Combine(this.source, "a.txt"), "alpha");
+            File.WriteAllText(Path.Combine(this.source, "b.txt"), "wrong");
+            var files = new List<FileDownload> { this.NewFile("a.txt", TestFolder.Md5Hex("alpha").ToLowerInvariant()), this.NewFile("b.txt", TestFolder.Md5Hex("beta")) };
 
             var context = this.downloader.Download("job", files, null);
             var error = this.outcomes.Next(false);
@@ -43,17 +43,17 @@ namespace Torritix.Client.Framework.Downloader.Tests
             Assert.False(error.IsChecksumValidationSuccessful);
             Assert.Equal(JobStatus.InError, this.downloader.GetJobStatus(context));
 
-            System.IO.File.WriteAllText(Path.Combine(this.source, "b.txt"), "beta");
+            File.WriteAllText(Path.Combine(this.source, "b.txt"), "beta");
             Assert.True(this.downloader.RetryJob(context));
             Assert.Equal(context.JobId, this.outcomes.Next(true).JobId);
             Assert.Equal(JobStatus.Completed, this.downloader.GetJobStatus(context));
-            Assert.Equal("beta", System.IO.File.ReadAllText(Path.Combine(this.destination, "b.txt")));
+            Assert.Equal("beta", File.ReadAllText(Path.Combine(this.destination, "b.txt")));
         }
 
         [Fact]
         public void MissingSourceEndsInErrorBeforeTheTransferCompletes()
         {
-            var context = this.downloader.Download("job", this.File("missing.txt", "00"), null);
+            var context = this.downloader.Download("job", this.NewFile("missing.txt", "00"), null);
 
             var error = this.outcomes.Next(false);
             Assert.False(error.IsTransferComplete);
@@ -64,13 +64,13 @@ namespace Torritix.Client.Framework.Downloader.Tests
         [Fact]
         public async Task CancelStopsATransferringJobAndLeavesItCanceled()
         {
-            System.IO.File.WriteAllText(Path.Combine(this.source, "next.txt"), "next");
+            File.WriteAllText(Path.Combine(this.source, "next.txt"), "next");
             string prefix;
             using (var listener = TestFolder.StartBlockingSource(out prefix))
             {
                 var request = listener.GetContextAsync();
                 var slow = new FileDownload { SourceUrl = prefix + "slow.txt", DestinationFileName = Path.Combine(this.destination, "slow.txt"), Hash = "00" };
-                var context = this.downloader.Download("job", new List<FileDownload> { slow, this.File("next.txt", TestFolder.Md5Hex("next")) }, null);
+                var context = this.downloader.Download("job", new List<FileDownload> { slow, this.NewFile("next.txt", TestFolder.Md5Hex("next")) }, null);
                 Assert.Same(request, await Task.WhenAny(request, Task.Delay(TimeSpan.FromSeconds(30))));
                 Assert.True(this.downloader.CancelJob(context));
                 (await request).Response.Close();
@@ -82,14 +82,14 @@ namespace Torritix.Client.Framework.Downloader.Tests
         [Fact]
         public void SingleFileSha2JobCompletesAndThenRefusesCancelAndRetry()
         {
-            System.IO.File.WriteAllText(Path.Combine(this.source, "c.txt"), "gamma");
+            File.WriteAllText(Path.Combine(this.source, "c.txt"), "gamma");
             string hash;
             using (var sha = SHA256.Create())
             {
                 hash = BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes("gamma"))).Replace("-", string.Empty);
             }
 
-            var context = this.downloader.Download("job", this.File("c.txt", hash, VerificationCodeType.Sha2), null);
+            var context = this.downloader.Download("job", this.NewFile("c.txt", hash, VerificationCodeType.Sha2), null);
             this.outcomes.Next(true);
             Assert.Equal(JobStatus.Completed, this.downloader.GetJobStatus(context));
             Assert.False(this.downloader.CancelJob(context));
