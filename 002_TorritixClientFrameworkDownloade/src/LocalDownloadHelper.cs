@@ -74,15 +74,20 @@ namespace Torritix.Client.Framework.Downloader.Helpers
         {
             try
             {
-                // A lookup that finds no job passes null on to the downloader. Any exception is
-                // only written to debug output, and no box is shown.
+                // A lookup that finds no job throws JobNotFoundException. Any exception is written
+                // to debug output and its message shown in the error box.
                 var jc = this.fileReadWriteHelper.GetJobContextFromJobId(jobId);
+                if (jc == null)
+                {
+                    throw new JobNotFoundException("No job with the id " + jobId + " was found in config.");
+                }
 
                 this.ShowMessageBox(false, GetDisplayMessage(jobAction, jc));
             }
             catch (Exception ex)
             {
                 Debug.WriteLine(ex.ToString());
+                this.ShowMessageBox(true, ex.Message);
             }
         }
 
@@ -119,10 +124,11 @@ namespace Torritix.Client.Framework.Downloader.Helpers
             var fileList = new List<FileDownload>();
             foreach (var fileName in fileNames)
             {
-                // Each line must read "name-hash", for example "a.zip - 3f2c" gives name "a.zip"
-                // and hash "3f2c". A line without '-' throws IndexOutOfRange. A name that contains
-                // '-' is cut at the first one.
-                var item = fileName.Split('-');
+                // Each line must read "name-hash", for example "a-1.zip - 3f2c" gives name
+                // "a-1.zip" and hash "3f2c": a hash holds no '-', so the line is cut at the last one.
+                // A line without '-' throws ArgumentOutOfRange.
+                var separator = fileName.LastIndexOf('-');
+                var item = new[] { fileName.Substring(0, separator), fileName.Substring(separator + 1) };
 
                 // The same trimmed name is joined onto both the source and the destination folder,
                 // and the hash is always treated as MD5.
