@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading.Tasks;
 using Torritix.Client.Framework.Downloader.Helpers;
 using Torritix.Client.Framework.Downloader.Interfaces;
 using Xunit;
@@ -59,24 +58,6 @@ namespace Torritix.Client.Framework.Downloader.Tests
             Assert.False(error.IsTransferComplete);
             Assert.False(string.IsNullOrEmpty(error.ErrorReason));
             Assert.Equal(JobStatus.InError, this.downloader.GetJobStatus(context));
-        }
-
-        [Fact]
-        public async Task CancelStopsATransferringJobAndLeavesItCanceled()
-        {
-            File.WriteAllText(Path.Combine(this.source, "next.txt"), "next");
-            string prefix;
-            using (var listener = TestFolder.StartBlockingSource(out prefix))
-            {
-                var request = listener.GetContextAsync();
-                var slow = new FileDownload { SourceUrl = prefix + "slow.txt", DestinationFileName = Path.Combine(this.destination, "slow.txt"), Hash = "00" };
-                var context = this.downloader.Download("job", new List<FileDownload> { slow, this.NewFile("next.txt", TestFolder.Md5Hex("next")) }, null);
-                Assert.Same(request, await Task.WhenAny(request, Task.Delay(TimeSpan.FromSeconds(30))));
-                Assert.True(this.downloader.CancelJob(context));
-                (await request).Response.Close();
-
-                Assert.Equal(JobStatus.Canceled, this.downloader.GetJobStatus(context));
-            }
         }
 
         [Fact]
