@@ -33,10 +33,10 @@ namespace Torritix.Client.Framework.Downloader.Helpers
             }
         }
 
-        public JobContext GetJobContextFromJobId(string text)
+        public JobContext GetJobContextFromJobId(string jobId)
         {
             // Returns the first match, or null when no job has this id.
-            return GetJobList().FirstOrDefault(jc => (jc.JobId == text));           
+            return GetJobList().FirstOrDefault(jc => jc.JobId == jobId);
         }
 
         public void UpdateConfig(JobContext jc)

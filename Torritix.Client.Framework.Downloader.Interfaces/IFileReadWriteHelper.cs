@@ -14,7 +14,7 @@ namespace Torritix.Client.Framework.Downloader.Interfaces
         /// <summary>
         /// The argument is the job id to find.
         /// </summary>
-        JobContext GetJobContextFromJobId(string cmdValue);
+        JobContext GetJobContextFromJobId(string jobId);
 
         /// <summary>
         /// Used to Update an existing JobContext in the Job Config. If the specified entry
