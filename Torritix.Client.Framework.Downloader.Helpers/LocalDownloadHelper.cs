@@ -21,7 +21,7 @@ namespace Torritix.Client.Framework.Downloader.Helpers
         private const string JobRecoverySuccessMessage = "The recovery process for Job with the given context has been initiated successfully.";
         private const string JobRecoveryFailureMessage = "An error occured when trying to recover the given job";
         private const string JobCancelFailureMessage = "An error occured when trying to cancel the given job";
-        private const string JobCancelSuccessMesssage = "Job Canceled successfully";
+        private const string JobCancelSuccessMessage = "Job Canceled successfully";
         private const string DownloaderProductVersion = "FileDownloader v1.0";
         private const string JobStatusPrefixMessage = "The status of the job is: ";
         private readonly string[] definedDelimiters;
@@ -57,7 +57,7 @@ namespace Torritix.Client.Framework.Downloader.Helpers
         {
             if (!this.suppressMessageBox)
             {
-                MessageBox.Show(message.ToString(), DownloaderProductVersion, MessageBoxButtons.OK, isErrorEncountered ? MessageBoxIcon.Error : MessageBoxIcon.Information);
+                MessageBox.Show(message, DownloaderProductVersion, MessageBoxButtons.OK, isErrorEncountered ? MessageBoxIcon.Error : MessageBoxIcon.Information);
             }
         }
 
@@ -103,7 +103,7 @@ namespace Torritix.Client.Framework.Downloader.Helpers
                 case JobAction.Recover:
                     return this.fileDownloader.RetryJob(jc) ? JobRecoverySuccessMessage : JobRecoveryFailureMessage;
                 case JobAction.Cancel:
-                    return this.fileDownloader.CancelJob(jc) ? JobCancelSuccessMesssage : JobCancelFailureMessage;
+                    return this.fileDownloader.CancelJob(jc) ? JobCancelSuccessMessage : JobCancelFailureMessage;
                 case JobAction.GetStatus:
                     return JobStatusPrefixMessage + this.fileDownloader.GetJobStatus(jc).ToString();
                 default:
