@@ -21,8 +21,8 @@ namespace Torritix.Client.Framework.Downloader.Interfaces
         public string Hash { get; set; }
 
         /// <summary>
-        /// Serialized by member name, so reordering or renaming VerificationCodeType values changes
-        /// how stored files are read.
+        /// Serialized as the value's number, so reordering VerificationCodeType values changes how
+        /// stored files are read.
         /// </summary>
         [DataMember(Name = "hashType")]
         public VerificationCodeType HashType { get; set; }
